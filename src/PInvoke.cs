@@ -31,41 +31,33 @@ internal static unsafe class PInvoke {
     /// </summary>
     internal static void akk(InstructionSet.InstructionSet_Internal* self) {
         *self = default;
-        var leaf = X86Base.CpuId(0, 0);
-        self->MaxLeaf = (uint)leaf.Eax;
+        var leaf0 = X86Base.CpuId(0, 0);
+        self->MaxLeaf = (uint)leaf0.Eax;
         int* vendor = (int*)self->Vendor;
-        vendor[0] = leaf.Ebx;
-        vendor[1] = leaf.Edx;
-        vendor[2] = leaf.Ecx;
+        vendor[0] = leaf0.Ebx;
+        vendor[1] = leaf0.Edx;
+        vendor[2] = leaf0.Ecx;
         self->MaxExtendedLeaf = (uint)X86Base.CpuId(unchecked((int)0x80000000), 0).Eax;
         if (self->MaxLeaf >= 1) {
-            leaf = X86Base.CpuId(1, 0);
-            self->Leaf1Eax = (uint)leaf.Eax;
-            self->Leaf1Ebx = (uint)leaf.Ebx;
-            self->Leaf1Ecx = (uint)leaf.Ecx;
-            self->Leaf1Edx = (uint)leaf.Edx;
+            Read(&self->Leaf1Eax, 1);
         }
         if (self->MaxLeaf >= 7) {
-            leaf = X86Base.CpuId(7, 0);
-            self->Leaf7Eax = (uint)leaf.Eax;
-            self->Leaf7Ebx = (uint)leaf.Ebx;
-            self->Leaf7Ecx = (uint)leaf.Ecx;
-            self->Leaf7Edx = (uint)leaf.Edx;
+            Read(&self->Leaf7Eax, 7);
         }
         if (self->MaxExtendedLeaf >= 0x80000001) {
-            leaf = X86Base.CpuId(unchecked((int)0x80000001), 0);
-            self->ExtendedLeaf1Eax = (uint)leaf.Eax;
-            self->ExtendedLeaf1Ebx = (uint)leaf.Ebx;
-            self->ExtendedLeaf1Ecx = (uint)leaf.Ecx;
-            self->ExtendedLeaf1Edx = (uint)leaf.Edx;
+            Read(&self->ExtendedLeaf1Eax, 0x80000001);
         }
-        int* brand = (int*)self->Brand;
         for (uint i = 0; i < 3 && self->MaxExtendedLeaf >= 0x80000002 + i; i++) {
-            leaf = X86Base.CpuId(unchecked((int)(0x80000002 + i)), 0);
-            brand[4 * i] = leaf.Eax;
-            brand[4 * i + 1] = leaf.Ebx;
-            brand[4 * i + 2] = leaf.Ecx;
-            brand[4 * i + 3] = leaf.Edx;
+            Read((uint*)self->Brand + 4 * i, 0x80000002 + i);
+        }
+
+        // Stores EAX, EBX, ECX and EDX of the leaf (subleaf 0) in that order.
+        static void Read(uint* registers, uint leaf) {
+            var (eax, ebx, ecx, edx) = X86Base.CpuId(unchecked((int)leaf), 0);
+            registers[0] = (uint)eax;
+            registers[1] = (uint)ebx;
+            registers[2] = (uint)ecx;
+            registers[3] = (uint)edx;
         }
     }
 }
