@@ -11,6 +11,7 @@
 #include <stdint.h>
 #include <stdlib.h>
 #include <sys/mman.h>
+#include <unistd.h>
 
 #define CURRENT_THREAD ((void *)(intptr_t)-2)
 
@@ -67,23 +68,40 @@ int VirtualFree(void *address, size_t size, uint32_t type)
     return 1;
 }
 
-/* Limits the calling thread to the cores of mask; returns the previous mask, or 0 on failure. */
+static uint64_t mask_of(const cpu_set_t *set)
+{
+    uint64_t mask = 0;
+    for (int cpu = 0; cpu < 64; cpu++)
+        if (CPU_ISSET(cpu, set))
+            mask |= 1ULL << cpu;
+    return mask;
+}
+
+/* The process's affinity mask, as Windows keeps one: the cores the process may run on when the
+ * library loads. */
+static uint64_t process_mask;
+
+__attribute__((constructor)) static void read_process_mask(void)
+{
+    cpu_set_t set;
+    if (sched_getaffinity(getpid(), sizeof set, &set) == 0)
+        process_mask = mask_of(&set);
+}
+
+/* Limits the calling thread to the cores of mask; returns the previous mask, or 0 on failure.
+ * As on Windows, a mask that names a core outside the process's mask fails. */
 uint64_t SetThreadAffinityMask(void *thread, uint64_t mask)
 {
     cpu_set_t previous, wanted;
-    if (thread != CURRENT_THREAD || sched_getaffinity(0, sizeof previous, &previous) != 0)
+    if (thread != CURRENT_THREAD || (mask & ~process_mask) != 0 || sched_getaffinity(0, sizeof previous, &previous) != 0)
         return 0;
     CPU_ZERO(&wanted);
-    uint64_t old = 0;
-    for (int cpu = 0; cpu < 64; cpu++) {
-        if (CPU_ISSET(cpu, &previous))
-            old |= 1ULL << cpu;
+    for (int cpu = 0; cpu < 64; cpu++)
         if (mask & (1ULL << cpu))
             CPU_SET(cpu, &wanted);
-    }
     if (sched_setaffinity(0, sizeof wanted, &wanted) != 0)
         return 0;
-    return old;
+    return mask_of(&previous);
 }
 
 void *GetCurrentThread(void)

@@ -3,10 +3,10 @@ namespace ProcessorInfo {
         private unsafe InstructionSet* instructionSet;
         /// <summary>
         /// Pins the current thread to Affinity so the instruction sets are read on the chosen core.
-        /// Afterwards the mask is set to all bits.
+        /// Afterwards the thread's previous mask is set back.
         /// </summary>
         public unsafe CProcessorInfo(ulong Affinity) {
-            PInvoke.SetThreadAffinityMask(PInvoke.GetCurrentThread(), Affinity);
+            ulong previous = PInvoke.SetThreadAffinityMask(PInvoke.GetCurrentThread(), Affinity);
             InstructionSet* instructionSet = (InstructionSet*)PInvoke.@new(152ul);
             bool constructed = false;
             InstructionSet* result;
@@ -28,7 +28,7 @@ namespace ProcessorInfo {
                 }
             }
             this.instructionSet = result;
-            PInvoke.SetThreadAffinityMask(PInvoke.wp, ulong.MaxValue);
+            PInvoke.SetThreadAffinityMask(PInvoke.wp, previous);
         }
 
         public unsafe InstructionSet* GetInstructionSet() {
