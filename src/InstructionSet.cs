@@ -2,8 +2,8 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// The 152-byte native block that CProcessorInfo fills through PInvoke.akk. A caller reads it
-/// through InstructionSet_Internal.
+/// The 152-byte native block that CProcessorInfo fills through PInvoke.ConstructInstructionSet. A
+/// caller reads it through InstructionSet_Internal.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 152), NativeCppClass]
 public struct InstructionSet {

@@ -18,9 +18,6 @@ internal static unsafe class PInvoke {
     [DllImport("kernel32")]
     internal static extern void* GetCurrentThread();
 
-    /// <summary>The calling thread's handle.</summary>
-    internal static void* wp => GetCurrentThread();
-
     internal static void* @new(ulong size) => NativeMemory.Alloc((nuint)size);
 
     internal static void delete(void* block, ulong size) => NativeMemory.Free(block);
@@ -29,7 +26,7 @@ internal static unsafe class PInvoke {
     /// Constructs InstructionSet_Internal: clears the block and fills it by CPUID on the calling
     /// thread. A leaf above the highest one that the CPU reports stays zero.
     /// </summary>
-    internal static void akk(InstructionSet.InstructionSet_Internal* self) {
+    internal static void ConstructInstructionSet(InstructionSet.InstructionSet_Internal* self) {
         *self = default;
         var leaf0 = X86Base.CpuId(0, 0);
         self->MaxLeaf = (uint)leaf0.Eax;

@@ -12,7 +12,7 @@ namespace ProcessorInfo {
             InstructionSet* result;
             try {
                 if (instructionSet != null) {
-                    PInvoke.akk((InstructionSet.InstructionSet_Internal*)instructionSet);
+                    PInvoke.ConstructInstructionSet((InstructionSet.InstructionSet_Internal*)instructionSet);
                     result = instructionSet;
                 }
                 else {
@@ -28,7 +28,7 @@ namespace ProcessorInfo {
                 }
             }
             this.instructionSet = result;
-            PInvoke.SetThreadAffinityMask(PInvoke.wp, previous);
+            PInvoke.SetThreadAffinityMask(PInvoke.GetCurrentThread(), previous);
         }
 
         public unsafe InstructionSet* GetInstructionSet() {
