@@ -40,18 +40,12 @@ namespace FaMeBench {
                 TotalBandwidth = 0.0;
                 TotalBitsPerCycle = 0.0;
                 int i = 0;
-                double[] bandwidth = Bandwidth;
-                if (0 < bandwidth.Length) {
-                    double[] bitsPerCycle = BitsPerCycle;
-                    var totalBandwidth = 0.0;
-                    var totalBitsPerCycle = 0.0;
+                if (0 < Bandwidth.Length) {
                     do {
-                        totalBandwidth = bandwidth[i] + totalBandwidth;
-                        TotalBandwidth = totalBandwidth;
-                        totalBitsPerCycle = bitsPerCycle[i] + totalBitsPerCycle;
-                        TotalBitsPerCycle = totalBitsPerCycle;
+                        TotalBandwidth += Bandwidth[i];
+                        TotalBitsPerCycle += BitsPerCycle[i];
                         i = i + 1;
-                    } while (i < bandwidth.Length);
+                    } while (i < Bandwidth.Length);
                 }
                 return this;
             }
@@ -103,28 +97,14 @@ namespace FaMeBench {
                 TotalIOPS = 0.0;
                 TotalIOPC = 0.0;
                 int i = 0;
-                double[] flops = FLOPS;
-                if (0 < flops.Length) {
-                    double[] flopc, iops, iopc;
-                    double totalFlops, totalFlopc, totalIops, totalIopc;
-                    flopc = FLOPC;
-                    iops = IOPS;
-                    iopc = IOPC;
-                    totalFlops = 0.0;
-                    totalFlopc = 0.0;
-                    totalIops = 0.0;
-                    totalIopc = 0.0;
+                if (0 < FLOPS.Length) {
                     do {
-                        totalFlops = flops[i] + totalFlops;
-                        TotalFLOPS = totalFlops;
-                        totalFlopc = flopc[i] + totalFlopc;
-                        TotalFLOPC = totalFlopc;
-                        totalIops = iops[i] + totalIops;
-                        TotalIOPS = totalIops;
-                        totalIopc = iopc[i] + totalIopc;
-                        TotalIOPC = totalIopc;
+                        TotalFLOPS += FLOPS[i];
+                        TotalFLOPC += FLOPC[i];
+                        TotalIOPS += IOPS[i];
+                        TotalIOPC += IOPC[i];
                         i = i + 1;
-                    } while (i < flops.Length);
+                    } while (i < FLOPS.Length);
                 }
                 return this;
             }
