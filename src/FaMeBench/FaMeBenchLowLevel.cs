@@ -140,11 +140,10 @@ namespace FaMeBench {
             // protection is PAGE_EXECUTE_READWRITE (64), plus PAGE_NOCACHE (512) when cache is
             // false. The length field is set before the call, so it holds the requested size even
             // if allocation fails.
-            void* voidPtr = PInvoke.VirtualAlloc(0, this.length = (ulong)length, 0x00003000, (uint)((cache ? 0 : 512) | 64));
-            buffer = voidPtr;
+            buffer = PInvoke.VirtualAlloc(0, this.length = length, 0x00003000, (uint)((cache ? 0 : 512) | 64));
             // VirtualAlloc signals failure by returning null rather than throwing, so the
             // constructor throws and no object is handed back.
-            if (voidPtr == null) {
+            if (buffer == null) {
                 throw new OutOfMemoryException();
             }
         }
